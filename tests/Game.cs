@@ -49,15 +49,20 @@ namespace Scripts.Asalt.Tests
         /// </summary>
         public static string Play(params string[] commands)
         {
+            return Capture(() => Array.ForEach(commands, Program.Execute));
+        }
+
+        /// <summary>
+        /// Returns what the game printed while the action ran.
+        /// </summary>
+        public static string Capture(Action action)
+        {
             var output = new StringWriter();
             var console = Console.Out;
             Console.SetOut(output);
             try
             {
-                foreach (var command in commands)
-                {
-                    Program.Execute(command);
-                }
+                action();
             }
             finally
             {

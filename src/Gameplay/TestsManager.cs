@@ -104,13 +104,11 @@ namespace Scripts.Asalt.Gameplay {
                 int categoryCount = 0;
 
                 foreach (TestsItem item in currentCategoryItems) {
-                    // The quota check sits in the same condition as the used check, so once a
-                    // topic's quota is met every later item is logged as asked even when it is
-                    // new.
+                    // Only items answered before are logged as asked.
                     if (IsItemUsed(item) == false && categoryCount < itemCountRef) {
                         selectQuestions.Add(item);
                         categoryCount++;
-                    } else {
+                    } else if (IsItemUsed(item)) {
                         Debug.Log("Question " + item.Question + " was asked!");
                     }
                 }
@@ -121,19 +119,11 @@ namespace Scripts.Asalt.Gameplay {
                     CheckBuffer(buffer);
 
                     // Second pass over the same topic tops up the quota with items already
-                    // answered; both branches add while under quota, so new items found here can
-                    // be added a second time, making duplicates in the test.
+                    // answered; the new ones were all taken by the first pass.
                     foreach (TestsItem item in currentCategoryItems) {
-                        if (IsItemUsed(item) == false) {
-                            if (categoryCount < itemCountRef) {
-                                selectQuestions.Add(item);
-                                categoryCount++;
-                            }
-                        } else {
-                            if (IsItemUsed(item) && categoryCount < itemCountRef) {
-                                selectQuestions.Add(item);
-                                categoryCount++;
-                            }
+                        if (IsItemUsed(item) && categoryCount < itemCountRef) {
+                            selectQuestions.Add(item);
+                            categoryCount++;
                         }
                     }
                 }

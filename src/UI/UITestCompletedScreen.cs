@@ -32,6 +32,7 @@ namespace Scripts.Asalt.UI
         public override void Show(object args)
         {
             base.Show();
+            _lockEvents = true;
             ResetPanel();
             StartCoroutine(ShowCoroutine());
             _fireworks.SetActive(true);
