@@ -92,6 +92,7 @@ namespace Scripts.Asalt.Tests
             Assert.Equal(new[] { "cerc", "dreptunghi", "patrat", "triunghi" },
                 Labels(4, button => Child(button, "answerImage").GetComponent<Image>().sprite.name));
             Assert.Equal(2, Number());
+            Assert.Contains("questionsCount number=20", Play("show"));
         }
 
         [Fact]
