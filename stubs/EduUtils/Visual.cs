@@ -84,18 +84,14 @@ namespace EduUtils.Visual.FadeScreen
     /// </summary>
     public class FadeScreen : MonoBehaviour
     {
-        public FadeState state;
-
         public event UnityAction<FadeScreen, FadeState> FadeEvent;
 
         /// <summary>
-        /// The layer orders drawing, which the renderer does, so it is not kept.
+        /// The starting state and the layer are what the renderer would draw, so they are not kept.
         /// </summary>
         public static FadeScreen CreateFadeScreen(FadeState state, string layer)
         {
-            var screen = new GameObject("fadeScreen").AddComponent<FadeScreen>();
-            screen.state = state;
-            return screen;
+            return new GameObject("fadeScreen").AddComponent<FadeScreen>();
         }
 
         public void FadeInOut(float fadeTime, float holdTime)
@@ -106,15 +102,9 @@ namespace EduUtils.Visual.FadeScreen
         private IEnumerator FadeInOutCoroutine(float fadeTime, float holdTime)
         {
             yield return new WaitForSeconds(fadeTime);
-            SetState(FadeState.VISIBLE);
+            FadeEvent?.Invoke(this, FadeState.VISIBLE);
             yield return new WaitForSeconds(holdTime + fadeTime);
-            SetState(FadeState.INVISIBLE);
-        }
-
-        private void SetState(FadeState newState)
-        {
-            state = newState;
-            FadeEvent?.Invoke(this, newState);
+            FadeEvent?.Invoke(this, FadeState.INVISIBLE);
         }
     }
 }
