@@ -92,7 +92,11 @@ namespace Scripts.Asalt.Tests
             Assert.Equal(new[] { "cerc", "dreptunghi", "patrat", "triunghi" },
                 Labels(4, button => Child(button, "answerImage").GetComponent<Image>().sprite.name));
             Assert.Equal(2, Number());
-            Assert.Contains("questionsCount number=20", Play("show"));
+            Assert.Contains("questionsCount number=2\n", Play("show"));
+
+            Answer(true);
+            Play("wait 3.1");
+            Assert.Contains("la 2 din 2 de", GameObject.Find("message").GetComponent<TMP_Text>().text);
         }
 
         [Fact]

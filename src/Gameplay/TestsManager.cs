@@ -67,7 +67,7 @@ namespace Scripts.Asalt.Gameplay {
             _fadeScreen = FadeScreen.CreateFadeScreen(FadeState.INVISIBLE, "foreground9");
             _fadeScreen.FadeEvent += OnFade;
             testsItems = LoadTestByFilters();
-            _questionsCountNumber.setNumber(_questionsToAsk);
+            _questionsCountNumber.setNumber(testsItems.Length);
             _canClick = true;
             Show();
         }
@@ -366,9 +366,9 @@ namespace Scripts.Asalt.Gameplay {
         }
 
         void ShowTestCompletion() {
-            // The total shown is the configured question count, not the number of items actually
-            // picked.
-            _testCompleteScreen.Show(_correctAnswers.ToString() + "-" + _questionsToAsk.ToString());
+            // The total shown is the number of items actually picked, which can fall short of the
+            // configured question count.
+            _testCompleteScreen.Show(_correctAnswers.ToString() + "-" + testsItems.Length.ToString());
             _testCompleteScreen.OnContinueClick += Home;
             Debug.Log("Test completed!");
         }
