@@ -90,8 +90,7 @@ namespace Scripts.Asalt.Gameplay {
             }
 
             // determine number of items for each category
-            int questionsToAskRef = _questionsToAsk;
-            int itemCountRef = questionsToAskRef / AsaltInterface.Filters.Length;
+            int itemCountRef = _questionsToAsk / AsaltInterface.Filters.Length;
 
 
             // prepare list of test items
@@ -132,7 +131,7 @@ namespace Scripts.Asalt.Gameplay {
             // handle the case where we do not have enough questions, 
             // most probably due to the lack of fresh ones so let's fill the gap
             // with old ones
-            if (_refillQuestionsCount && selectQuestions.Count < questionsToAskRef) {
+            if (_refillQuestionsCount && selectQuestions.Count < _questionsToAsk) {
                 // build a list of remaining questions
                 List<TestsItem> remainingQuestions = new List<TestsItem>();
                 foreach (TestQuestion question in testQuestions) {
@@ -154,20 +153,20 @@ namespace Scripts.Asalt.Gameplay {
                         selectQuestions.Add(item);
                         Debug.Log("Adding unnused question: " + item.Question);
 
-                        if (selectQuestions.Count >= questionsToAskRef) {
+                        if (selectQuestions.Count >= _questionsToAsk) {
                             break;
                         }
                     }
                 }
 
-                if (selectQuestions.Count < questionsToAskRef) {
+                if (selectQuestions.Count < _questionsToAsk) {
                     // no more unused questions left, start picking used ones
                     foreach (var item in remainingQuestions) {
                         if (IsItemUsed(item) && !selectQuestions.Contains(item)) {
                             selectQuestions.Add(item);
                             Debug.Log("Adding used question: " + item.Question);
 
-                            if (selectQuestions.Count >= questionsToAskRef) {
+                            if (selectQuestions.Count >= _questionsToAsk) {
                                 break;
                             }
                         }
@@ -196,13 +195,13 @@ namespace Scripts.Asalt.Gameplay {
             // An item counts as answered when a saved key exists for its question text plus all
             // answers in stored order; changing any answer text makes it count as new.
             var encryption = new Crypto();
-            System.Text.StringBuilder tweak = new System.Text.StringBuilder();
-            tweak.Append(item.Question);
+            System.Text.StringBuilder keyText = new System.Text.StringBuilder();
+            keyText.Append(item.Question);
             foreach (string answer in item.Answers) {
-                tweak.Append(answer);
+                keyText.Append(answer);
             }
 
-            return PlayerPrefs.HasKey(encryption.Encrypt(tweak.ToString()));
+            return PlayerPrefs.HasKey(encryption.Encrypt(keyText.ToString()));
         }
 
         void Show() {
@@ -211,12 +210,11 @@ namespace Scripts.Asalt.Gameplay {
             // In random mode the sequence index still drives the displayed question number, but
             // the item comes from the randomizer.
             _currentQuestionItem = _random ? GetRandomTestItem() : GetNextItem();
-            string buffer = _currentQuestionItem.Template;
 
             int questionTemplateIndex = 0;
             // Picture variants reuse the same template as their plain counterpart; any unlisted
             // template name falls back to template 0.
-            switch (buffer) {
+            switch (_currentQuestionItem.Template) {
                 case "varianta 1":
                     questionTemplateIndex = 0;
                     break;
@@ -335,12 +333,12 @@ namespace Scripts.Asalt.Gameplay {
 
         void SaveQuestion() {
             var encryption = new Crypto();
-            System.Text.StringBuilder tweak = new System.Text.StringBuilder();
-            tweak.Append(_currentQuestionItem.Question);
+            System.Text.StringBuilder keyText = new System.Text.StringBuilder();
+            keyText.Append(_currentQuestionItem.Question);
             foreach (string answer in _currentQuestionItem.Answers) {
-                tweak.Append(answer);
+                keyText.Append(answer);
             }
-            string encryptedKey = encryption.Encrypt(tweak.ToString());
+            string encryptedKey = encryption.Encrypt(keyText.ToString());
             // The key is stored as its own value; only its existence is checked later.
             PlayerPrefs.SetString(encryptedKey, encryptedKey);
             Debug.Log("Saved question: " + _currentQuestionItem.Question);
