@@ -155,11 +155,9 @@ namespace Scripts.Asalt.Gameplay
                     txtMesh.SetText(answers[i]);
                 }
 
-                var capturedBtn = btn;
-
                 // A listener is added on every init and none are ever removed, so a template that
                 // is reused will fire OnAnswer once for each earlier init.
-                btn.onClick.AddListener(() => { HandleAnswerClick(capturedBtn); });
+                btn.onClick.AddListener(() => { HandleAnswerClick(btn); });
             }
         }
 
@@ -169,7 +167,7 @@ namespace Scripts.Asalt.Gameplay
             // The answer string is the text for text buttons and the sprite name for image
             // buttons, so it has to match how the correct answer is stored.
             var answerString = isImageAnswers
-                ? GetButtonAnswerImage(btn.transform).sprite.name.ToString()
+                ? GetButtonAnswerImage(btn.transform).sprite.name
                 : text.text;
 
             OnAnswer?.Invoke(btn, answerString);
@@ -177,7 +175,7 @@ namespace Scripts.Asalt.Gameplay
 
         private Image GetButtonAnswerImage(Transform btnParent)
         {
-            foreach (Transform child in btnParent.transform)
+            foreach (Transform child in btnParent)
             {
                 if (child == btnParent) continue;
                 if (child.name.StartsWith("answerImage"))
